@@ -68,15 +68,15 @@ public class AddOtherIncomePageTests
     }
 
     [Fact]
-    public async Task SaveOnAddWritesTheRowUnderCountPlusOne()
+    public async Task SaveOnAddWritesTheRowUnderTheHighestIdPlusOne()
     {
-        Sql(Row);
+        Sql(Row + "; UPDATE otherincometype SET IncomeTypeID = 2");
 
         string html = await (await Save("add=1", "Chef's fee", "1,234.5", "")).Content.ReadAsStringAsync();
 
         Assert.Contains("alert('Success.');location.replace('settingOtherIncome.aspx');", html);
-        Assert.Equal("2\tOI\tChef's fee\tChef's fee\t1\t1234.5000\t0\t1\t0.0000\tNULL\t0\t2\t1\t0",
-            Sql("SELECT * FROM otherincometype WHERE IncomeTypeID <> 5"));
+        Assert.Equal("3\tOI\tChef's fee\tChef's fee\t1\t1234.5000\t0\t1\t0.0000\tNULL\t0\t2\t1\t0",
+            Sql("SELECT * FROM otherincometype WHERE IncomeTypeID <> 2"));
     }
 
     [Fact]

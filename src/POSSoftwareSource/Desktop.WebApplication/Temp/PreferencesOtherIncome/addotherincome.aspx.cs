@@ -165,7 +165,7 @@ public partial class Preferences_addOtherIncome
 
         try
         {
-            string sql = "SELECT (COUNT(*)+1) AS NewIncomeTypeID FROM otherincometype";
+            string sql = "SELECT (IFNULL(MAX(IncomeTypeID),0)+1) AS NewIncomeTypeID FROM otherincometype";
             rs = db.List(sql, conn);
         }
         catch (Exception ex)
