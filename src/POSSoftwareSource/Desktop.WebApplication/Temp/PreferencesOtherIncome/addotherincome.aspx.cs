@@ -53,7 +53,7 @@ public partial class Preferences_addOtherIncome
 
                 if (Request.QueryString.Get("edit") != null)
                 {
-                    tmpId = Request.QueryString.Get("edit").ToString();
+                    tmpId = Request.QueryString.Get("edit");
                     rs = getOtherIncomeData(tmpId);
                     setOtherIncome(rs);
                 }
@@ -271,7 +271,7 @@ public partial class Preferences_addOtherIncome
             }
             else if (Request.QueryString.Get("edit") != null)
             {//edit
-                PKID = toSqlNumber(Request.QueryString.Get("edit").ToString());
+                PKID = toSqlNumber(Request.QueryString.Get("edit"));
 
                 sql = "UPDATE otherincometype SET IncomeCode = '" + incomeCode + "',IncomeName = '" + incomeName + "',DisplayName = '" + incomeName + "',SaleMode = " + saleMode + ",IncomeAmount = " + incomeAmount.Replace(",", "") + "";
                 sql += "\r\n ,AmountOrPercent = " + amountType + ",CalculateIncludeServiceCharge = " + includeServiceCharge + ",NotCalculateWhenOverPrice = " + overPrice.Replace(",", "") + ",CalculateProperty = NULL";
