@@ -267,14 +267,14 @@ public partial class Preferences_addOtherIncome
                     PKID = rs.Rows[0]["NewIncomeTypeID"].ToString();
 
                 sql = @"INSERT INTO otherincometype(IncomeTypeID,IncomeCode,IncomeName,DisplayName,SaleMode,IncomeAmount,AmountOrPercent,CalculateIncludeServiceCharge,NotCalculateWhenOverPrice,CalculateProperty,IsDefaultIncome,VATType,Activated,Deleted)";
-                sql += "\r\n VALUES(" + PKID + ",'" + incomeCode + "','" + incomeName + "','" + incomeName + "'," + saleMode + "," + incomeAmount.Replace(",", "") + "," + amountType + "," + includeServiceCharge + "," + overPrice.Replace(",", "") + ",NULL," + isDefault + "," + vatType + "," + activeState + ",0);";
+                sql += "\r\n VALUES(" + PKID + ",'" + incomeCode + "','" + incomeName + "','" + incomeName + "'," + saleMode + "," + incomeAmount + "," + amountType + "," + includeServiceCharge + "," + overPrice + ",NULL," + isDefault + "," + vatType + "," + activeState + ",0);";
             }
             else if (Request.QueryString.Get("edit") != null)
             {//edit
                 PKID = toSqlNumber(Request.QueryString.Get("edit"));
 
-                sql = "UPDATE otherincometype SET IncomeCode = '" + incomeCode + "',IncomeName = '" + incomeName + "',DisplayName = '" + incomeName + "',SaleMode = " + saleMode + ",IncomeAmount = " + incomeAmount.Replace(",", "") + "";
-                sql += "\r\n ,AmountOrPercent = " + amountType + ",CalculateIncludeServiceCharge = " + includeServiceCharge + ",NotCalculateWhenOverPrice = " + overPrice.Replace(",", "") + ",CalculateProperty = NULL";
+                sql = "UPDATE otherincometype SET IncomeCode = '" + incomeCode + "',IncomeName = '" + incomeName + "',DisplayName = '" + incomeName + "',SaleMode = " + saleMode + ",IncomeAmount = " + incomeAmount;
+                sql += "\r\n ,AmountOrPercent = " + amountType + ",CalculateIncludeServiceCharge = " + includeServiceCharge + ",NotCalculateWhenOverPrice = " + overPrice + ",CalculateProperty = NULL";
                 sql += "\r\n ,IsDefaultIncome = " + isDefault + ",VATType = " + vatType + ",Activated = " + activeState + ",Deleted = 0";
                 sql += "\r\n WHERE IncomeTypeID = " + PKID + ";";
             }
